@@ -15,7 +15,7 @@ public class LevelLoader : MonoBehaviour {
 	private const int MAP_HEIGHT = 16;
 	private const int MAP_DEPTH = 32;
 	
-	public Transform VoxelPrefab;
+	public GameObject VoxelPrefab;
 	public Transform BendZonePrefab;
 	public Transform Player; // used for moving the player to the start locaion
 	public Transform TurretPrefab;
@@ -313,8 +313,8 @@ public class LevelLoader : MonoBehaviour {
 		s.ReadLine();
 		s.ReadLine();
 		s.ReadLine();
-		// Reads at most ct-1 voxel lines, and stops early at end of file.
-		for (int i = 0; i < ct-1; i++) {
+		// Reads at most ct voxel lines, and stops early at end of file.
+		for (int i = 0; i < ct; i++) {
 			string str = s.ReadLine();
 			if (str == null) break;
 			string[] data = str.Split(' ');
@@ -581,12 +581,12 @@ public class LevelLoader : MonoBehaviour {
 			shiftAxis = Axis.NONE;
 			FPSCamera.GetComponent<CustomMouseLook>().IsShaking = false;
 		} else {
-			// The camera shakes while solid layers are appearing. The first layer that draws no
-			// solid tile ends the shift early.
+			// The camera shakes while solid layers are appearing. A layer that draws no solid tile
+			// only stops the shake; the rebuild goes on to the map's edge.
 			if (result)
 				FPSCamera.GetComponent<CustomMouseLook>().IsShaking = true;
 			else
-				shiftAxis = Axis.NONE;
+				FPSCamera.GetComponent<CustomMouseLook>().IsShaking = false;
 		}
 	}
 }

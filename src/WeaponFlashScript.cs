@@ -19,7 +19,7 @@ public class WeaponFlashScript : MonoBehaviour {
 	
 	void Update () {
 		// counter starts at timeout, so nothing shows until Flash resets it.
-		if (counter > timeout) {
+		if (counter >= timeout) {
 			transform.localScale = new Vector3(0, 0, 0);
 			return;
 		}
