@@ -12,6 +12,8 @@ using UnityEngine;
 public static class Game {
     /// <summary>How fast the player falls while it is not grounded, in units a second.</summary>
     public const float FallSpeed = 10;
+    /// <summary>The camera's place above the player's centre when it is at rest.</summary>
+    const float CameraHeight = 0.9f;
 
     static GameObject voxelPrefab, bendZonePrefab, turretPrefab, gunPrefab, endPrefab;
     static Dictionary<string, Material> materials = new Dictionary<string, Material>();
@@ -93,13 +95,15 @@ public static class Game {
         Engine.Frame();
     }
 
-    /// <summary>Turns the player and tilts its camera through the "Mouse Y" axis so that it looks at target.</summary>
+    /// <summary>
+    /// Turns the player and tilts its camera through the "Mouse Y" axis so that it looks at target from
+    /// where the camera rests while the player stands still.
+    /// </summary>
     static void Aim(Vector3 target) {
         CustomMouseLook look = Engine.Objects.Select(gameObject => gameObject.GetComponent<CustomMouseLook>()).FirstOrDefault(found => found != null);
         if (look != null) {
-            Vector3 to = target - look.transform.position;
+            Vector3 to = target - look.transform.parent.position - new Vector3(0, CameraHeight, 0);
             look.transform.parent.rotation = Quaternion.Euler(0, Mathf.Rad2Deg * (float)Math.Atan2(to.x, to.z), 0);
-            to = target - look.transform.position;
             float tilt = look.transform.localEulerAngles.x;
             if (tilt > 180) tilt -= 360;
             float wanted = Mathf.Rad2Deg * (float)Math.Atan2(to.y, Math.Sqrt(to.x * to.x + to.z * to.z));
@@ -209,7 +213,7 @@ public static class Game {
         player.AddComponent<CharacterController>();
         player.AddComponent<AudioSource>();
         PlayerScript playerScript = player.AddComponent<PlayerScript>();
-        GameObject camera = Child(player, "FPSCamera", new Vector3(0, 0.9f, 0));
+        GameObject camera = Child(player, "FPSCamera", new Vector3(0, CameraHeight, 0));
         CustomMouseLook look = camera.AddComponent<CustomMouseLook>();
         WeaponManager weapon = camera.AddComponent<WeaponManager>();
         camera.AddComponent<AudioSource>();
