@@ -16,7 +16,7 @@ public static class Game {
     const float CameraHeight = 0.9f;
 
     static GameObject voxelPrefab, bendZonePrefab, turretPrefab, gunPrefab, endPrefab;
-    static Dictionary<string, Material> materials = new Dictionary<string, Material>();
+    static Dictionary<FieldInfo, Material> materials = new Dictionary<FieldInfo, Material>();
 
     public static void Main() {
         Start();
@@ -179,7 +179,7 @@ public static class Game {
         foreach (GameObject asset in new[] { voxelPrefab, bendZonePrefab, turretPrefab, gunPrefab, endPrefab })
             Engine.MakeAsset(asset);
         foreach (FieldInfo field in typeof(LevelLoader).GetFields().Where(field => field.FieldType == typeof(Material)))
-            materials[field.Name] = new Material(field.Name);
+            materials[field] = new Material(field.Name);
     }
 
     static void BuildSplash() {
@@ -206,8 +206,8 @@ public static class Game {
         loader.TurretPrefab = turretPrefab.transform;
         loader.GunPrefab = gunPrefab.transform;
         loader.EndPrefab = endPrefab.transform;
-        foreach (KeyValuePair<string, Material> material in materials)
-            typeof(LevelLoader).GetField(material.Key).SetValue(loader, material.Value);
+        foreach (KeyValuePair<FieldInfo, Material> material in materials)
+            material.Key.SetValue(loader, material.Value);
 
         GameObject player = new GameObject("Player") { tag = "player" };
         player.AddComponent<CharacterController>();

@@ -36,7 +36,6 @@ public static class Engine {
 
     /// <summary>Runs one frame: Start, FixedUpdate, trigger contacts, Update, then Destroys and a level load.</summary>
     public static void Frame() {
-        Time.deltaTime = 0.02f;
         GameObject[] scene = objects.ToArray();
         Send(scene, "Start", true);
         Send(scene, "FixedUpdate");
