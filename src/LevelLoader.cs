@@ -305,53 +305,57 @@ public class LevelLoader : MonoBehaviour {
 			MemoryStream stream = new MemoryStream(asset.bytes);
 			s = new StreamReader(stream);
 		}
-		// The header is skipped by position: line 3 holds the voxel count, and the other header
-		// lines are discarded unread.
-		s.ReadLine();
-		s.ReadLine();
-		int ct = int.Parse(s.ReadLine());
-		s.ReadLine();
-		s.ReadLine();
-		s.ReadLine();
-		// Reads at most ct voxel lines, and stops early at end of file.
-		for (int i = 0; i < ct; i++) {
-			string str = s.ReadLine();
-			if (str == null) break;
-			string[] data = str.Split(' ');
-			// File coordinates are offset by 100; a result outside the 32x16x32 map throws when it
-			// is indexed.
-			int x = int.Parse(data[0]) - 100;
-			int y = int.Parse(data[1]) - 100;
-			int z = int.Parse(data[2]) - 100;
-			string color = data[3];
-			// Colours that are not listed here become plain grey floor.
-			if (color == "ffff0000")
-				map[x,y,z] = Tiles.LIGHT;
-			else if (color == "ff00ff00")
-				map[x,y,z] = Tiles.START;
-			else if (color == "ff0000ff")
-				map[x,y,z] = Tiles.BEND;
-			else if (color == "ffffff00")
-				map[x,y,z] = Tiles.END;
-			else if (color == "ff00ffff")
-				map[x,y,z] = Tiles.TURRET;
-			else if (color == "ffff00ff") {
-				map[x,y,z] = Tiles.GUN;
-				// Stays true for the rest of this loader's life, because nothing in this class
-				// resets it.
-				LEVEL_HAS_GUN = true;
-				Debug.Log("level has gun");
+		// A line that fails to parse, or lies outside the map, still closes the file.
+		try {
+			// The header is skipped by position: line 3 holds the voxel count, and the other header
+			// lines are discarded unread.
+			s.ReadLine();
+			s.ReadLine();
+			int ct = int.Parse(s.ReadLine());
+			s.ReadLine();
+			s.ReadLine();
+			s.ReadLine();
+			// Reads at most ct voxel lines, and stops early at end of file.
+			for (int i = 0; i < ct; i++) {
+				string str = s.ReadLine();
+				if (str == null) break;
+				string[] data = str.Split(' ');
+				// File coordinates are offset by 100; a result outside the 32x16x32 map throws when it
+				// is indexed.
+				int x = int.Parse(data[0]) - 100;
+				int y = int.Parse(data[1]) - 100;
+				int z = int.Parse(data[2]) - 100;
+				string color = data[3];
+				// Colours that are not listed here become plain grey floor.
+				if (color == "ffff0000")
+					map[x,y,z] = Tiles.LIGHT;
+				else if (color == "ff00ff00")
+					map[x,y,z] = Tiles.START;
+				else if (color == "ff0000ff")
+					map[x,y,z] = Tiles.BEND;
+				else if (color == "ffffff00")
+					map[x,y,z] = Tiles.END;
+				else if (color == "ff00ffff")
+					map[x,y,z] = Tiles.TURRET;
+				else if (color == "ffff00ff") {
+					map[x,y,z] = Tiles.GUN;
+					// Stays true for the rest of this loader's life, because nothing in this class
+					// resets it.
+					LEVEL_HAS_GUN = true;
+					Debug.Log("level has gun");
+				}
+				else if (color == "ff6e6e6e")
+					map[x,y,z] = Tiles.CRACK;
+				else if (color == "ff000000")
+					map[x,y,z] = Tiles.HELP;
+				else if (color == "ff800000")
+					map[x,y,z] = Tiles.BLOOD;
+				else
+					map[x,y,z] = Tiles.GREY;
 			}
-			else if (color == "ff6e6e6e")
-				map[x,y,z] = Tiles.CRACK;
-			else if (color == "ff000000")
-				map[x,y,z] = Tiles.HELP;
-			else if (color == "ff800000")
-				map[x,y,z] = Tiles.BLOOD;
-			else
-				map[x,y,z] = Tiles.GREY;
+		} finally {
+			s.Close();
 		}
-		s.Close();
 	}
 	
 	/// <summary>
