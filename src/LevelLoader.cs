@@ -564,7 +564,7 @@ public class LevelLoader : MonoBehaviour {
 		}
 		
 		if (shiftAxis == Axis.Z) {
-			if (shiftAscending && currentShiftIndex < 32) {
+			if (shiftAscending && currentShiftIndex < MAP_DEPTH) {
 				result = UpdateLevel(Axis.Z, currentShiftIndex, currentShiftIndex + 1,false,false);
 				currentShiftIndex++;
 				updating = true;
