@@ -177,7 +177,7 @@ public class LevelLoader : MonoBehaviour {
 		history.Push(CloneMap());
 		
 		// Records the cut plane and the removed width so RevertMap can reopen the same gap.
-		planeHistory.Push(new Vector4((float)lower,-1,-1,(float)(upper-lower-1)));
+		planeHistory.Push(new Vector4(lower,-1,-1,upper-lower-1));
 		
 		// Ascending x means each destination x-offset has already been read before it is
 		// overwritten, and every source cell is emptied after it is copied, leaving the top offset
@@ -223,7 +223,7 @@ public class LevelLoader : MonoBehaviour {
 		
 		history.Push(CloneMap());
 		
-		planeHistory.Push(new Vector4(-1,(float)lower,-1,(float)(upper-lower-1)));
+		planeHistory.Push(new Vector4(-1,lower,-1,upper-lower-1));
 		
 		for (int x = 0; x < MAP_WIDTH; x++)
 			for (int y = lower+1; y < MAP_HEIGHT; y++)
@@ -241,7 +241,7 @@ public class LevelLoader : MonoBehaviour {
 			UpdateLevel(Axis.Y, lower+1, MAP_HEIGHT);
 			shiftAxis = Axis.Y;
 			currentShiftIndex = lower+1;
-			shiftAscending = false;;
+			shiftAscending = false;
 		} else {
 			UpdateLevel(Axis.Y, 0, lower+1);
 			shiftAxis = Axis.Y;
@@ -264,7 +264,7 @@ public class LevelLoader : MonoBehaviour {
 		
 		history.Push(CloneMap());
 		
-		planeHistory.Push(new Vector4(-1,-1,(float)lower,(float)(upper-lower-1)));
+		planeHistory.Push(new Vector4(-1,-1,lower,upper-lower-1));
 		
 		for (int x = 0; x < MAP_WIDTH; x++)
 			for (int y = 0; y < MAP_HEIGHT; y++)
@@ -282,7 +282,7 @@ public class LevelLoader : MonoBehaviour {
 			UpdateLevel(Axis.Z, lower+1, MAP_DEPTH);
 			shiftAxis = Axis.Z;
 			currentShiftIndex = lower+1;
-			shiftAscending = false;;
+			shiftAscending = false;
 		} else {
 			UpdateLevel(Axis.Z, 0, lower+1);
 			shiftAxis = Axis.Z;
@@ -419,8 +419,8 @@ public class LevelLoader : MonoBehaviour {
 							break;
 						case Tiles.TURRET:
 							tmp = Instantiate(TurretPrefab, new Vector3(x,y,z), Quaternion.identity);
-							((GameObject)((Transform)tmp).gameObject).GetComponentInChildren<TurretScript>().SetPlayer(Player);
-							((GameObject)((Transform)tmp).gameObject).GetComponentInChildren<TurretScript>().SetCamera(FPSCamera);
+							((Transform)tmp).gameObject.GetComponentInChildren<TurretScript>().SetPlayer(Player);
+							((Transform)tmp).gameObject.GetComponentInChildren<TurretScript>().SetCamera(FPSCamera);
 							voxels.Add(tmp);
 							break;
 						case Tiles.GUN:
