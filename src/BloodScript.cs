@@ -21,8 +21,8 @@ public class BloodScript : MonoBehaviour
         // Negative damage is reset to zero first; otherwise it decays by 0.1 per second.
         if (Damage < 0) Damage = 0;
         else Damage -= Time.deltaTime / 10;
-        // Death screen loads once damage passes 0.8, so about four quick hits at 0.2 each, before
-        // decay.
+        // Death screen loads once damage passes 0.8, so five quick hits at 0.2 each, as four only
+        // reach it and decay takes some back.
         if (Damage > .8f)
         {
             Application.LoadLevel("DeathScene");
